@@ -23,6 +23,8 @@ public class PlayerController : MonoBehaviour {
     }
 
     public void PlayerJump(float direction) {
+        //The first jump ends the tutorial.
+        Global.TutorialShown = true;
 
         //Zero angular.
         if (Global.PlayerIsGrounded) {

@@ -98,7 +98,6 @@ public class SlotScript : MonoBehaviour
 
 		PlayerPrefs.SetInt("day", DateTime.Today.Day);
 
-		CheckForMoreSpins();
 		int spins = PlayerPrefs.GetInt("spins", 0);
 
 		if (spins > 0)
@@ -106,6 +105,7 @@ public class SlotScript : MonoBehaviour
 			spins--;
 			PlayerPrefs.SetInt("spins", spins);
 		}
+		CheckForMoreSpins();
 
 		Coin.SetActive(false);
 		// The coin is hidden while it returns to its start point, ready for AddMoney to show it
