@@ -20,8 +20,11 @@ public static class Program {
         "FinalPopup", "PlayerWon", "EnemyWon"
     };
 
-    public static void Main() {
+    static Program() {
         Engine.Scenes = new Action[] { Menu, Game };
+    }
+
+    public static void Main() {
         Run("scene 0");
         string line;
         while ((line = Console.ReadLine()) != null) {

@@ -140,6 +140,7 @@ namespace UnityEngine {
 
         // Destroys all but the DontDestroyOnLoad objects and builds the scene.
         public static void Load(int scene) {
+            next = -1;
             foreach (var o in GameObject.All.Where(o => !o.Kept).ToList()) Object.Destroy(o);
             Scenes[scene]();
         }
