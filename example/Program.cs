@@ -124,8 +124,8 @@ public static class Program {
             string line = Path(o) + " " + t.position;
             if (t.localScale.ToString() != "(1.00, 1.00, 1.00)") line += " scale " + t.localScale;
             if (t.eulerAngles.ToString() != "(0.00, 0.00, 0.00)") line += " rotation " + t.eulerAngles;
-            if (o.GetComponent<SpriteRenderer>()?.sprite != null) line += " sprite " + o.GetComponent<SpriteRenderer>().sprite.name;
-            if (o.GetComponent<Camera>() != null) line += " size " + o.GetComponent<Camera>().orthographicSize;
+            if (o.GetComponent<SpriteRenderer>()?.sprite is Sprite sprite) line += " sprite " + sprite.name;
+            if (o.GetComponent<Camera>() is Camera camera) line += " size " + camera.orthographicSize;
             Console.WriteLine(line);
         }
         foreach (var pref in PlayerPrefs.Stored) {
