@@ -16,7 +16,7 @@ public static class Program {
 
     // Objects that the scene files keep hidden until a script shows them.
     static readonly string[] Hidden = {
-        "Slot", "Offer", "BuyMoreSpins", "Coin", "Notification", "LoseStar", "RainParticle", "Mode2PlayersButtons",
+        "Slot", "ShopPopup", "Offer", "BuyMoreSpins", "Coin", "Notification", "LoseStar", "RainParticle", "Mode2PlayersButtons",
         "FinalPopup", "PlayerWon", "EnemyWon"
     };
 

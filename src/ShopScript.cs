@@ -181,7 +181,7 @@ public class ShopScript : MonoBehaviour {
 
         yield return new WaitForSeconds(0.2f);
 
-        ShopPopup.SetActive(true);
+        ShopPopup.SetActive(false);
         MenuPopup.transform.DOMoveY(-1, 1).SetEase(Ease.InOutBack);
     }
 
@@ -195,7 +195,7 @@ public class ShopScript : MonoBehaviour {
 
         yield return new WaitForSeconds(0.2f);
 
-        ShopPopup.SetActive(true);
+        ShopPopup.SetActive(false);
     }
 
     private IEnumerator ShowElements() {

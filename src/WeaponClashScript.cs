@@ -112,8 +112,9 @@ public class WeaponClashScript : MonoBehaviour
 
 		yield return new WaitForSeconds(0.5f);
 
-		eyeLeft.sprite = left;
-		eyeRight.sprite = right;
+		// Only the hurt sprites are undone, so a dead sprite set by the round end stays.
+		if (eyeLeft.sprite == HurtLeft) eyeLeft.sprite = left;
+		if (eyeRight.sprite == HurtRight) eyeRight.sprite = right;
 
 		triggering = false;
 	}

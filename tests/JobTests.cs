@@ -134,10 +134,12 @@ public class JobTests {
         Assert.Equal(1, Global.PlayerCharacter);
         Assert.Equal(7, At("TopPanel").localPosition.y, 3);
         Assert.Equal(-1, At("MenuPopup").position.y, 3);
+        Assert.False(Active("ShopPopup"));
 
         Run("tap ShopScript.StartShop", "wait 1.5", "tap ShopScript.BackFromShopNoMenu", "wait 1.5");
         Assert.Equal(7, At("TopPanel").localPosition.y, 3);
         Assert.Equal(-12, At("MenuPopup").position.y, 3);
+        Assert.False(Active("ShopPopup"));
     }
 
     [Fact]
