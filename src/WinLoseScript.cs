@@ -41,7 +41,7 @@ public class WinLoseScript : MonoBehaviour
 	bool CameraIn;
 	public bool Ended;
 
-	float CamInTime;
+	float CamInSize;
 
 	/// <summary>
 	/// A side wins on its ninth point, because the checks use greater-than.
@@ -162,7 +162,7 @@ public class WinLoseScript : MonoBehaviour
 
 	public void MoveCameraIn(Vector2 contact, float camIn)
 	{
-		CamInTime = camIn;
+		CamInSize = camIn;
 
 		Vector3 target = contact;
 		target = new Vector3(target.x, target.y, -10);
@@ -173,9 +173,9 @@ public class WinLoseScript : MonoBehaviour
 
 	void Update()
 	{
-		// Shrinks the size by 0.01 per frame until it reaches CamInTime, so zoom speed follows the
+		// Shrinks the size by 0.01 per frame until it reaches CamInSize, so zoom speed follows the
 		// frame rate rather than the time scale.
-		if (CameraIn && MainCam.orthographicSize > CamInTime)
+		if (CameraIn && MainCam.orthographicSize > CamInSize)
 			MainCam.orthographicSize -= 0.01f;
 	}
 }
