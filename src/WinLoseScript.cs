@@ -128,8 +128,7 @@ public class WinLoseScript : MonoBehaviour
 		SetScore();
 		Time.timeScale = 0.05f;
 
-		Vector3 target = contact;
-		target = new Vector3(target.x, target.y, -6);
+		Vector3 target = new Vector3(contact.x, contact.y, -6);
 
 		LoseStar.SetActive(true);
 		LoseStar.transform.position = target;
@@ -164,8 +163,7 @@ public class WinLoseScript : MonoBehaviour
 	{
 		CamInSize = camIn;
 
-		Vector3 target = contact;
-		target = new Vector3(target.x, target.y, -10);
+		Vector3 target = new Vector3(contact.x, contact.y, -10);
 
 		CameraIn = true;
 		MainCam.transform.DOMove(target, 0.1f);
