@@ -1,5 +1,5 @@
-// One test a job of the plan, then the rules the jobs rest on: each goes through the example's
-// scenes and commands and reads what the scene then shows and stores.
+// One test for each thing the game does, then the rules they rest on: each goes through the
+// example's scenes and commands and reads what the scene then shows and stores.
 using System;
 using System.IO;
 using System.Linq;
@@ -9,9 +9,9 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests {
+public class GameTests {
     // A fresh run: no objects, nothing stored, the game state and the stand-ins' settings reset.
-    public JobTests() {
+    public GameTests() {
         foreach (var o in GameObject.All.ToList()) Object.Destroy(o);
         PlayerPrefs.DeleteAll();
         foreach (var field in typeof(Global).GetFields()) field.SetValue(null, Activator.CreateInstance(field.FieldType));
