@@ -155,11 +155,7 @@ namespace UnityEngine {
             Run(behaviours.Where(b => b.started), b => b.Call("Update"));
             Run(behaviours, b => b.Tick(Time.deltaTime), true);
             DG.Tweening.Tween.Update(Time.deltaTime);
-            if (next >= 0) {
-                int scene = next;
-                next = -1;
-                Load(scene);
-            }
+            if (next >= 0) Load(next);
         }
 
         // A script's error is printed and the frame goes on, as in the player.
